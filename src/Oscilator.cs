@@ -49,11 +49,11 @@ public class Oscilator : MonoBehaviour
         const float tau = Mathf.PI * 2;
 
         // gives a value in range from -1 to 1
-        float rawSine = Mathf.Cos(cycles * tau);
+        float rawCosine = Mathf.Cos(cycles * tau);
 
         // we want our factor to be some value between 0-1
         // can divide by 2 and add 0.5
-        movementFactor = rawSine / 2f + 0.5f;
+        movementFactor = rawCosine / 2f + 0.5f;
         // Rotation is set before the position move, using the factor just computed this frame.
         ManageRotation();
 
